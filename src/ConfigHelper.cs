@@ -1,0 +1,25 @@
+using gartetia.VirtualPrinter.App.Properties;
+
+namespace gartetia.VirtualPrinter.App
+{
+    public static class ConfigHelper
+    {
+        public static string ReadSetting(string key)
+        {
+            var result = Settings.Default[key].ToString();
+            return result;
+        }
+
+        public static void AddSetting(string key, string value)
+        {
+            Settings.Default[key] = value;
+            Settings.Default.Save();
+        }
+
+        public static void RemoveSetting(string key)
+        {
+            Settings.Default[key] = string.Empty;
+            Settings.Default.Save();
+        }
+    }
+}
