@@ -27,12 +27,11 @@ namespace gartetia.VirtualPrinter.App
                 byte[] requestContent;
                 using (var fs = new FileStream(psFilename, FileMode.Open, FileAccess.Read))
                 {
-                    // The buffer is one byte longer than the file, and the content is read in from
-                    // offset 1. A 3-byte file gives a 4-byte buffer whose first byte is 0. A
-                    // single Read may return fewer bytes than asked for, and the cast to int
-                    // limits files to under 2 GB.
-                    requestContent = new byte[fs.Length + 1];
-                    fs.Read(requestContent, 1, (int)fs.Length);
+                    // The buffer holds exactly the file, read in from offset 0. A single Read may
+                    // return fewer bytes than asked for, and the cast to int limits files to under
+                    // 2 GB.
+                    requestContent = new byte[fs.Length];
+                    fs.Read(requestContent, 0, (int)fs.Length);
                 }
 
                 byte[] byteArray = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(
