@@ -8,8 +8,9 @@ namespace gartetia.VirtualPrinter.App {
         public static void AddToStartup(string path)
         {
             LogHelper.Log("Adding gartetia virtual printer to Startup",path);
-            RegistryKey reg_key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
-            reg_key.SetValue("gartetia virtual printer", path, RegistryValueKind.String);
+            using (RegistryKey reg_key = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run")) {
+                reg_key.SetValue("gartetia virtual printer", path, RegistryValueKind.String);
+            }
         }
     }
 }

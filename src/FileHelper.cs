@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace gartetia.VirtualPrinter.App
 {
@@ -19,7 +22,18 @@ namespace gartetia.VirtualPrinter.App
 
         public static string GetUserDetailsFromFile(string path)
         {
-            string result = CryptographyHelper.DecodeFromBase64(File.ReadAllText(path));
+            // The details are kept encrypted for the current Windows user; a file that does not
+            // decrypt reads as empty.
+            string result = string.Empty;
+            var text = File.ReadAllText(path);
+            try
+            {
+                result = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Log(ex);
+            }
 
             if (string.IsNullOrEmpty(result))
             {
@@ -40,7 +54,7 @@ namespace gartetia.VirtualPrinter.App
             promptValue.TryGetValue("password", out password);
             File.WriteAllText(path, string.Empty);
             StreamWriter sw = new StreamWriter(path, true);
-            sw.WriteLine( CryptographyHelper.EncodeToBase64(name + "%%%" + password + "%%%"));
+            sw.WriteLine(Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(name + "%%%" + password + "%%%"), null, DataProtectionScope.CurrentUser)));
             sw.Close();
         }
     }

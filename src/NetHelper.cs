@@ -24,8 +24,10 @@ namespace gartetia.VirtualPrinter.App {
                 Stream stream = req.GetRequestStream();
                 stream.Write(buffer, 0, buffer.Length);
                 stream.Close();
-                StreamReader sr = new StreamReader(req.GetResponse().GetResponseStream(), Encoding.UTF8);
-                var response = JsonConvert.DeserializeObject<AuthenticationResponse>(sr.ReadToEnd());
+                AuthenticationResponse response;
+                using (var sr = new StreamReader(req.GetResponse().GetResponseStream(), Encoding.UTF8)) {
+                    response = JsonConvert.DeserializeObject<AuthenticationResponse>(sr.ReadToEnd());
+                }
                 if (response != null && response.Error == 0) {
                     return RegistryHelper.InsertValue("Token", $"{response.AuthorizationToken};{CryptographyHelper.Encrypt(RegistryHelper.GetMachineGuid())}")
                            && RegistryHelper.InsertValue("User",user);
@@ -49,8 +51,10 @@ namespace gartetia.VirtualPrinter.App {
                         req.Headers.Add("Authorization", "Bearer " + tokens[0]);
                         req.Method = "GET";
                         req.ContentType = "application/json";
-                        var sr = new StreamReader(req.GetResponse().GetResponseStream(), Encoding.UTF8);
-                        var response = JsonConvert.DeserializeObject<AuthenticationResponse>(sr.ReadToEnd());
+                        AuthenticationResponse response;
+                        using (var sr = new StreamReader(req.GetResponse().GetResponseStream(), Encoding.UTF8)) {
+                            response = JsonConvert.DeserializeObject<AuthenticationResponse>(sr.ReadToEnd());
+                        }
                         if (response != null && response.Error == 0) {
                             return RegistryHelper.InsertValue("Token", $"{response.AuthorizationToken};{CryptographyHelper.Encrypt(RegistryHelper.GetMachineGuid())}");
                         }

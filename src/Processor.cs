@@ -17,8 +17,8 @@ namespace gartetia.VirtualPrinter.App
 
         /// <summary>
         /// Uploads one print file and opens the result in the browser. The file is always deleted
-        /// in finally, whether the upload succeeded or failed. Returns null only when an exception
-        /// was caught.
+        /// in finally, whether the upload succeeded or failed. A caught exception is handed back in
+        /// the result, for the caller to show.
         /// </summary>
         public static ProcessResult Process(string psFilename)
         {
@@ -62,8 +62,11 @@ namespace gartetia.VirtualPrinter.App
                         stream.Write(byteArray, 0, byteArray.Length);
                         stream.Close();
 
-                        var streamReader = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8);
-                        UploadPsFileResponse response = JsonConvert.DeserializeObject<UploadPsFileResponse>(streamReader.ReadToEnd());
+                        UploadPsFileResponse response;
+                        using (var streamReader = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8))
+                        {
+                            response = JsonConvert.DeserializeObject<UploadPsFileResponse>(streamReader.ReadToEnd());
+                        }
                         // Error 0 means success. Failure to launch the browser is deliberately
                         // ignored.
                         if (response != null && response.Error == 0)
@@ -82,7 +85,7 @@ namespace gartetia.VirtualPrinter.App
                         }
                         else
                         {
-                            MessageBox.Show("Upload error: " + response.ErrorMessage, "gartetia virtual printer", MessageBoxButton.OK, MessageBoxImage.Hand);
+                            MessageBox.Show("Upload error: " + response?.ErrorMessage, "gartetia virtual printer", MessageBoxButton.OK, MessageBoxImage.Hand);
                         }
                     }
                 }
@@ -94,8 +97,7 @@ namespace gartetia.VirtualPrinter.App
             catch (Exception ex)
             {
                 LogHelper.Log(ex);
-                MessageBox.Show(ex.Message, "gartetia virtual printer", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return null;
+                return new ProcessResult(ex);
             }
             finally
             {

@@ -59,10 +59,11 @@ namespace gartetia.VirtualPrinter.App {
         private static string ReadRegistry(string path, string key, RegistryView view)
         {
             var result = string.Empty;
-            var sk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
-            sk = sk.OpenSubKey(path);
-            if (sk != null) {
-                result = (string)sk.GetValue(key);
+            using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
+            using (var sk = baseKey.OpenSubKey(path)) {
+                if (sk != null) {
+                    result = (string)sk.GetValue(key);
+                }
             }
             return result;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 
@@ -63,6 +64,16 @@ namespace gartetia.VirtualPrinter.App.Tests
                 Assert.Equal(folder, run.GetValue("gartetia virtual printer"));
             }
             Assert.Contains("Adding gartetia virtual printer to Startup", File.ReadAllText(Path.Combine(folder, "Installer.txt")));
+        }
+
+        [Fact]
+        public void UserDetailsFileReadsBackButHidesPassword()
+        {
+            var path = Path.GetTempFileName();
+            FileHelper.WriteUserDetailsToFile(path, new Dictionary<string, string> { { "name", "alice" }, { "password", "secret" } });
+            var raw = File.ReadAllText(path);
+            Assert.DoesNotContain("secret", raw + CryptographyHelper.DecodeFromBase64(raw));
+            Assert.Equal("alice%%%secret%%%", FileHelper.GetUserDetailsFromFile(path));
         }
     }
 }
