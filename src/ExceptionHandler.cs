@@ -12,7 +12,7 @@ namespace gartetia.VirtualPrinter.App
             object sender,
             DispatcherUnhandledExceptionEventArgs e)
         {
-            var message = GetExeptionFullMessage(e.Exception);
+            var message = GetExceptionFullMessage(e.Exception);
             e.Handled = true;
             MessageBox.Show(ToStatement(message));
         }
@@ -21,7 +21,7 @@ namespace gartetia.VirtualPrinter.App
         {
             try
             {
-                MessageBox.Show(ToStatement(GetExeptionFullMessage(e)));
+                MessageBox.Show(ToStatement(GetExceptionFullMessage(e)));
                 Process.Start(Application.ResourceAssembly.Location);
                 Environment.Exit(1000);
             }
@@ -37,7 +37,7 @@ namespace gartetia.VirtualPrinter.App
             return Regex.Replace(text, @"((?<=\p{Ll})\p{Lu})|((?!\A)\p{Lu}(?>\p{Ll}))", " $0");
         }
 
-        public static string GetExeptionFullMessage(Exception ex)
+        public static string GetExceptionFullMessage(Exception ex)
         {
             var errorMessage = string.Empty;
             while (ex != null)

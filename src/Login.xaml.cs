@@ -87,7 +87,7 @@ namespace gartetia.VirtualPrinter.App
         /// Falls back to the placeholder only when nothing was typed, so an entered password stays
         /// visible as masked dots.
         /// </summary>
-        private void PasswordTextBlock_LostFocus(object sender, RoutedEventArgs e)
+        private void PasswordTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
             if (string.IsNullOrEmpty(this.PasswordTextBox.Password))
             {
@@ -96,7 +96,7 @@ namespace gartetia.VirtualPrinter.App
             }
         }
 
-        private void PasswordTextBlock_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        private void PasswordTextBox_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (string.IsNullOrEmpty(this.PasswordTextBox.Password))
             {

@@ -14,10 +14,10 @@ namespace gartetia.VirtualPrinter.App
         private Forms.ContextMenu menu = null;
 
         /// <summary>
-        /// With startMaximized false the window stays hidden unless a login is needed and the user
+        /// With showWindow false the window stays hidden unless a login is needed and the user
         /// asks to see it.
         /// </summary>
-        public MainWindow(bool startMaximized = true)
+        public MainWindow(bool showWindow = true)
         {
             this.InitializeComponent();
 
@@ -42,7 +42,7 @@ namespace gartetia.VirtualPrinter.App
                 this.ShowFocus(true);
             };
 
-            this.ShowPanel(startMaximized);
+            this.ShowPanel(showWindow);
 
             this.CreateMenu();
         }
@@ -54,9 +54,9 @@ namespace gartetia.VirtualPrinter.App
             menuItemShow.DefaultItem = true;
             menuItemShow.Click += this.OnMenuItemShowClick;
             menu.MenuItems.Add(menuItemShow);
-            var menuItemCancel = new Forms.MenuItem("Exit");
-            menuItemCancel.Click += this.OnMenuItemCancelClick;
-            menu.MenuItems.Add(menuItemCancel);
+            var menuItemExit = new Forms.MenuItem("Exit");
+            menuItemExit.Click += this.OnMenuItemExitClick;
+            menu.MenuItems.Add(menuItemExit);
             this.notifyIcon.ContextMenu = menu;
         }
 
@@ -65,7 +65,7 @@ namespace gartetia.VirtualPrinter.App
         /// monitor is stopped and the tray icon disposed first so no stale icon stays in the
         /// notification area.
         /// </summary>
-        private void OnMenuItemCancelClick(object sender, EventArgs e)
+        private void OnMenuItemExitClick(object sender, EventArgs e)
         {
             this.StopMonitor();
             this.notifyIcon.Visible = false;
@@ -83,7 +83,7 @@ namespace gartetia.VirtualPrinter.App
         /// call never leaves two watchers running. Only a valid license, a present non-empty token
         /// and a successful server check lead to the signed-in view; every other path shows Login.
         /// </summary>
-        public void ShowPanel(bool startMaximized)
+        public void ShowPanel(bool showWindow)
         {
             this.StopMonitor();
 
@@ -96,13 +96,13 @@ namespace gartetia.VirtualPrinter.App
                     if (string.IsNullOrEmpty(token))
                     {
                         this.WorkPanel.Children.Add(new Login());
-                        this.ShowFocus(startMaximized);
+                        this.ShowFocus(showWindow);
                         return;
                     }
                     if (!NetHelper.CheckLogin(token))
                     {
                         this.WorkPanel.Children.Add(new Login());
-                        this.ShowFocus(startMaximized);
+                        this.ShowFocus(showWindow);
                         return;
                     }
                     // Print monitoring starts only after the token has passed the server check.
@@ -119,14 +119,14 @@ namespace gartetia.VirtualPrinter.App
                 else
                 {
                     this.WorkPanel.Children.Add(new Login());
-                    this.ShowFocus(startMaximized);
+                    this.ShowFocus(showWindow);
                     return;
                 }
             }
             else
             {
                 this.WorkPanel.Children.Add(new Login());
-                this.ShowFocus(startMaximized);
+                this.ShowFocus(showWindow);
                 return;
             }
         }
@@ -167,11 +167,11 @@ namespace gartetia.VirtualPrinter.App
         }
 
         /// <summary>
-        /// Does nothing when startMaximized is false, so the window stays hidden.
+        /// Does nothing when showWindow is false, so the window stays hidden.
         /// </summary>
-        private void ShowFocus(bool startMaximized)
+        private void ShowFocus(bool showWindow)
         {
-            if (startMaximized)
+            if (showWindow)
             {
                 this.Show();
                 this.WindowState = WindowState.Normal;
