@@ -14,7 +14,7 @@ namespace gartetia.VirtualPrinter.App {
                     (s, ex) =>
                         ExceptionHandler.DispatcherGeneralUnhandledException(
                             (Exception)ex.ExceptionObject,
-                            (((Exception)ex.ExceptionObject).Message));
+                            ((Exception)ex.ExceptionObject).Message);
                 Current.DispatcherUnhandledException += ExceptionHandler.DispatcherUnhandledException;
 
                 var procs = from p in System.Diagnostics.Process.GetProcessesByName("ixvevio")

@@ -6,8 +6,7 @@ namespace gartetia.VirtualPrinter.App
     {
         public static string ReadSetting(string key)
         {
-            var result = Settings.Default[key].ToString();
-            return result;
+            return Settings.Default[key].ToString();
         }
 
         public static void AddSetting(string key, string value)

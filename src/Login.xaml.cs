@@ -29,10 +29,10 @@ namespace gartetia.VirtualPrinter.App
 
             // Both links need the "applicationurl" app setting to be a well-formed absolute URI,
             // or the Uri constructor throws and the control cannot be built.
-            this.LinkLabel.NavigateUri = new Uri((string)ConfigurationManager.AppSettings["applicationurl"]);
+            this.LinkLabel.NavigateUri = new Uri(ConfigurationManager.AppSettings["applicationurl"]);
             // The sign-up link is the configured base URL with the signup path and fixed query
             // appended.
-            this.RegulationLabel.NavigateUri = new Uri(string.Format("{0}/signup?lang=he&leadSource=vp", (string)ConfigurationManager.AppSettings["applicationurl"]));
+            this.RegulationLabel.NavigateUri = new Uri(string.Format("{0}/signup?lang=he&leadSource=vp", ConfigurationManager.AppSettings["applicationurl"]));
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace gartetia.VirtualPrinter.App
             this.InitializeComponent();
             this.UserNameLabel.Content = userName;
             this.VersionLabel.Text = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion;
-            this.LinkLabel.NavigateUri =new Uri((string)ConfigurationManager.AppSettings["applicationurl"]);
+            this.LinkLabel.NavigateUri =new Uri(ConfigurationManager.AppSettings["applicationurl"]);
         }
 
         /// <summary>

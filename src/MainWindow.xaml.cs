@@ -30,7 +30,7 @@ namespace gartetia.VirtualPrinter.App
                 Icon = new Icon(iconStream),
                 Visible = true
             };
-            this.notifyIcon.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Info;
+            this.notifyIcon.BalloonTipIcon = Forms.ToolTipIcon.Info;
             this.notifyIcon.BalloonTipText = "gartetia virtual printer";
             this.notifyIcon.BalloonTipTitle = "gartetia";
             this.notifyIcon.ShowBalloonTip(600);
@@ -153,7 +153,7 @@ namespace gartetia.VirtualPrinter.App
         {
             try
             {
-                LogHelper.Log(string.Format("Starting Processor"));
+                LogHelper.Log("Starting Processor");
                 this.monitor = new MonitorHelper();
                 // Watches the Temp folder beside the executable. A failure is reported and logged,
                 // but the Logout view is still shown.
