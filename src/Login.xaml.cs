@@ -32,7 +32,7 @@ namespace gartetia.VirtualPrinter.App
             this.LinkLabel.NavigateUri = new Uri(ConfigurationManager.AppSettings["applicationurl"]);
             // The sign-up link is the configured base URL with the signup path and fixed query
             // appended.
-            this.RegulationLabel.NavigateUri = new Uri(string.Format("{0}/signup?lang=he&leadSource=vp", ConfigurationManager.AppSettings["applicationurl"]));
+            this.SignUpLabel.NavigateUri = new Uri(string.Format("{0}/signup?lang=he&leadSource=vp", ConfigurationManager.AppSettings["applicationurl"]));
         }
 
         /// <summary>
