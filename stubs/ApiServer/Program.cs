@@ -16,7 +16,7 @@ namespace gartetia.VirtualPrinter.ApiServer
     public static class Program
     {
         private static readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
-        private static readonly Dictionary<string, string> users = new Dictionary<string, string>();
+        private static readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
         private static readonly Dictionary<string, byte[]> prints = new Dictionary<string, byte[]>();
 
         public static int Main(string[] args)
@@ -74,10 +74,10 @@ namespace gartetia.VirtualPrinter.ApiServer
                 case "GET /api/v1/vp/authentication":
                     var token = BearerToken(request);
                     string user;
-                    if (users.TryGetValue(token, out user))
+                    if (sessions.TryGetValue(token, out user))
                     {
                         // The answer hands out a new token, so the old one is retired.
-                        users.Remove(token);
+                        sessions.Remove(token);
                         Write(context, new AuthenticationResponse { AuthorizationToken = NewToken(user) });
                     }
                     else
@@ -86,7 +86,7 @@ namespace gartetia.VirtualPrinter.ApiServer
                     }
                     break;
                 case "POST /api/v1/vp/upload":
-                    if (users.ContainsKey(BearerToken(request)))
+                    if (sessions.ContainsKey(BearerToken(request)))
                     {
                         var id = Guid.NewGuid().ToString("N");
                         prints[id] = Convert.FromBase64String(Read<UploadPsFileRequest>(request).ContentBase64);
@@ -118,7 +118,7 @@ namespace gartetia.VirtualPrinter.ApiServer
         private static string NewToken(string user)
         {
             var token = Guid.NewGuid().ToString("N");
-            users[token] = user;
+            sessions[token] = user;
             return token;
         }
 
